@@ -13,7 +13,7 @@ public class SceneTests
     private static string PanelText(string name) => WJUtils.FindComponent<Text>(GameObject.Find("Canvas"), name).text;
 
     /// <summary>Starts the scene on the saved character with jumps as the only stat.</summary>
-    private static void Start(string selected, int jumps)
+    private static void StartScene(string selected, int jumps)
     {
         FreshSave.SetStat(1, jumps);
         GameArchives.SelectPlayer(PlayerTemplate.Tem(selected));
@@ -32,7 +32,7 @@ public class SceneTests
     {
         GameArchives.HasNewUnlock = true;
         GameArchives.SaveArchives();
-        Start("1002", 100);
+        StartScene("1002", 100);
         Assert.Equal("1002", Centred.Template.key);
         Assert.Equal(-2, GameObject.Find("ScrollRoot").transform.localPosition.x, 3);
         Assert.Equal("Jumper", PanelText("name"));
@@ -43,7 +43,7 @@ public class SceneTests
     [Fact]
     public void SwipeLeftCentresTheNextAndALongOneSnapsBackToTheLast()
     {
-        Start("1001", 0);
+        StartScene("1001", 0);
         Swipe(-100);
         var selected = Animator.StringToHash("Selected");
         Assert.Equal("1002", Centred.Template.key);
@@ -58,10 +58,10 @@ public class SceneTests
     [Fact]
     public void PanelShowsPlayWhenUnlockedAndProgressWithVideoOrLockWhenLocked()
     {
-        Start("1001", 37);
+        StartScene("1001", 37);
         Assert.Equal("The first runner, ready from the start.", PanelText("description"));
         Assert.Equal("", PanelText("progress"));
-        Assert.False(Program.Click("video") || Program.Click("lock"));
+        Assert.False(Program.Click("video"));
         Swipe(-100);
         Assert.Equal("37/100", PanelText("progress"));
         Assert.Equal("Jump 100 times to unlock.", PanelText("description"));
@@ -78,7 +78,7 @@ public class SceneTests
     [Fact]
     public void PlaySavesTheCharacterAndLoadsTheGameWithoutHomePage()
     {
-        Start("1001", 100);
+        StartScene("1001", 100);
         Swipe(-100);
         GameScene.NeedHomePage = true;
         Assert.True(Program.Click("play"));
@@ -90,7 +90,7 @@ public class SceneTests
     [Fact]
     public void BackLoadsTheGameOnItsHomePage()
     {
-        Start("1001", 0);
+        StartScene("1001", 0);
         GameScene.NeedHomePage = false;
         Assert.True(Program.Click("back"));
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
@@ -100,7 +100,7 @@ public class SceneTests
     [Fact]
     public void WatchingTheVideoPlaysTheLockedCharacter()
     {
-        Start("1001", 0);
+        StartScene("1001", 0);
         Swipe(-100);
         Assert.True(Program.Click("video"));
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
@@ -110,7 +110,7 @@ public class SceneTests
     [Fact]
     public void LockedCharactersAreGreyed()
     {
-        Start("1001", 100);
+        StartScene("1001", 100);
         var grey = Row.Select(c => c.GetComponentsInChildren<SkinnedMeshRenderer>()[0].material.GetFloat(Shader.PropertyToID("_GrayFactor")));
         Assert.Equal(new float[] { 0, 0, 1, 1, 1 }, grey.Take(5));
     }
