@@ -173,7 +173,14 @@ namespace UnityEngine
         }
 
         public static Vector2 one => new Vector2(1, 1);
-        public Vector2 normalized => new Vector2(x / (float)Math.Sqrt(x * x + y * y), y / (float)Math.Sqrt(x * x + y * y));
+        public Vector2 normalized
+        {
+            get
+            {
+                var length = (float)Math.Sqrt(x * x + y * y);
+                return new Vector2(x / length, y / length);
+            }
+        }
 
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
     }
