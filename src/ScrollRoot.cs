@@ -105,7 +105,7 @@ public class ScrollRoot : MonoBehaviour
 
     /// <summary>
     /// Projects the release velocity forward by InertiaForce, snaps to the nearest clamped cell and
-    /// tweens there. Duration is 0.2 s per world unit of distance, clamped to 0.15 to 0.6 s.
+    /// tweens there. Duration is 0.2 s per unit of local distance, clamped to 0.15 to 0.6 s.
     /// </summary>
     public void Sprint(float x)
     {
@@ -113,6 +113,6 @@ public class ScrollRoot : MonoBehaviour
         var index = (int)(0.5f - (mTrans.localPosition.x + x) / CellGap);
         index = Mathf.Clamp(index, 0, mNodeCount - 1);
         mTrans.DOKill();
-        mTrans.DOLocalMoveX(-index * CellGap, Mathf.Clamp((Mathf.Abs(-Mathf.Clamp(mTrans.position.x, -mTotalLength, 0) - Mathf.Abs(-index * CellGap))) * 0.2f, 0.15f, 0.6f)).SetEase(Ease.OutSine);
+        mTrans.DOLocalMoveX(-index * CellGap, Mathf.Clamp((Mathf.Abs(-Mathf.Clamp(mTrans.localPosition.x, -mTotalLength, 0) - Mathf.Abs(-index * CellGap))) * 0.2f, 0.15f, 0.6f)).SetEase(Ease.OutSine);
     }
 }
